@@ -1,0 +1,35 @@
+using UnityEngine;
+using System.IO;
+
+public class SaveSystem
+{
+    public static void SavePlayer(Player player)
+    {
+        string path = "C:/Program Files/VelraRix/pelmenia/player.pelmenia";
+
+        PlayerData data = new PlayerData(player);
+
+        File.WriteAllText(path, JsonUtility.ToJson(data));
+    }
+
+    public static PlayerData LoadPlayer()
+    {
+        string path = "C:/Program Files/VelraRix/pelmenia/player.pelmenia";
+        if (File.Exists(path))
+        {
+            try
+            {
+                PlayerData data = JsonUtility.FromJson<PlayerData>(File.ReadAllText(path));
+                return data;
+            }
+            catch (System.ArgumentException)
+            {
+                return null;
+            }
+        }
+        else
+        {
+            return null;
+        }
+    }
+}
