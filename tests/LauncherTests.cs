@@ -116,7 +116,7 @@ public class LauncherTests
 
     private static string Url(string name, byte[] data)
     {
-        string path = Path.Combine(Path.GetTempPath(), name);
+        string path = Path.Combine(Path.GetTempPath(), "Test" + name);
         File.WriteAllBytes(path, data);
         return "file://" + path;
     }
