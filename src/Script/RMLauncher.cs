@@ -18,7 +18,7 @@ public class RMLauncher : MonoBehaviour
     [Header("Launcher")]
     public string Download_Launch_Version;
     public Text Launcher_Version;
-    private string inp_ln;
+    private string _newestVersion;
     public string Download_new_Launcher;
     public Slider Patcher;
     UnityWebRequest New_Download;
@@ -82,16 +82,16 @@ public class RMLauncher : MonoBehaviour
 
     void ReadTextFile(string _path)
     {
-        StreamReader inp_stm = new StreamReader(_path);
-        while (!inp_stm.EndOfStream)
+        StreamReader reader = new StreamReader(_path);
+        while (!reader.EndOfStream)
         {
-            inp_ln = inp_stm.ReadLine();
+            _newestVersion = reader.ReadLine();
         }
-        inp_stm.Close();
+        reader.Close();
 
-        if (_player.Version_Launcher == inp_ln)
+        if (_player.Version_Launcher == _newestVersion)
         {
-            _player.Version_Launcher = inp_ln;
+            _player.Version_Launcher = _newestVersion;
             Launcher_Version.text = _player.Version_Launcher;
             Button_Games.SetActive(true);
         }
@@ -134,7 +134,7 @@ public class RMLauncher : MonoBehaviour
             ZipFile.ExtractToDirectory("C:/Program Files/VelraRix/temp/VelraRix-Test/RMLauncher_Data/sharedassets0.assets.resS.zip", "C:/Program Files/VelraRix/temp/VelraRix-Test/RMLauncher_Data");
 
             _player.New_Launcher = true;
-            _player.Version_Launcher = inp_ln;
+            _player.Version_Launcher = _newestVersion;
 
             var _info = new ProcessStartInfo();
             _info.FileName = "C:/Program Files/VelraRix/temp/VelraRix-Test/RMLauncher.exe";
