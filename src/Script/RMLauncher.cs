@@ -48,9 +48,7 @@ public class RMLauncher : MonoBehaviour
         {
             Directory.Delete("C:/Program Files/VelraRix/RMLauncher", true);
             Directory.CreateDirectory("C:/Program Files/VelraRix/RMLauncher");
-            string pathdir1 = "C:/Program Files/VelraRix/temp/VelraRix-Test";
-            string pathdir2 = "C:/Program Files/VelraRix/RMLauncher";
-            CopyDirectory(pathdir1, pathdir2);
+            CopyDirectory("C:/Program Files/VelraRix/temp/VelraRix-Test", "C:/Program Files/VelraRix/RMLauncher");
         }
         else
         {

@@ -19,8 +19,7 @@ public class SaveSystem
         {
             try
             {
-                PlayerData data = JsonUtility.FromJson<PlayerData>(File.ReadAllText(path));
-                return data;
+                return JsonUtility.FromJson<PlayerData>(File.ReadAllText(path));
             }
             catch (System.ArgumentException)
             {
