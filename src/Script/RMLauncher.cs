@@ -89,7 +89,6 @@ public class RMLauncher : MonoBehaviour
 
         if (_player.Version_Launcher == _newestVersion)
         {
-            _player.Version_Launcher = _newestVersion;
             Launcher_Version.text = _player.Version_Launcher;
             Button_Games.SetActive(true);
         }
