@@ -35,7 +35,7 @@ public class RMLauncher : MonoBehaviour
 
     void Start()
     {
-        Kb.text = ("Current Version");
+        Kb.text = "Current Version";
         Screen.SetResolution(1920, 1080, false);
         _player = Target.GetComponent<Player>();
     }
@@ -170,7 +170,7 @@ public class RMLauncher : MonoBehaviour
 
     void OnCopyComplete()
     {
-        Kb.text = ("Current Version");
+        Kb.text = "Current Version";
 
         var _info = new ProcessStartInfo();
         _info.FileName = "C:/Program Files/VelraRix/RMLauncher/RMLauncher.exe";
